@@ -1,0 +1,45 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace Updater
+{
+    public class General
+    {
+        public string API_V1 = "https://api.updates.example/api/v1/";
+
+        public async Task<List<UpdateModel>> GetUpdate()
+        {
+            try
+            {
+                String jsonret = await GetAPIContentAsync("get-updates");
+
+                List<UpdateModel> ret = await Task.Run(() => JsonConvert.DeserializeObject<List<UpdateModel>>(jsonret));
+                return ret;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        public async Task<string> GetAPIContentAsync(string uri_enpoint)
+        {
+            try
+            {
+                HttpClient client = new HttpClient();
+
+                string responseString = "";
+                responseString = await client.GetStringAsync(API_V1 + uri_enpoint);
+
+                return responseString;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+    }
+}
