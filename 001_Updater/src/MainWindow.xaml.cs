@@ -56,6 +56,7 @@ namespace Updater
                     Application.Current.Shutdown();
                 }
 
+                if (fileName != "")
                 using (ZipStorer zip = ZipStorer.Open(AppDomain.CurrentDomain.BaseDirectory + fileName, FileAccess.Read))
                 {
                     
