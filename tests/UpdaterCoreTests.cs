@@ -16,7 +16,7 @@ namespace Tests
             Directory.CreateDirectory(folder);
             foreach (string exe in new[] { "UpdaterCore.exe", "CZManagerV2.exe" })
             {
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe), Path.Combine(folder, exe));
+                File.Copy(Path.Combine(Path.GetDirectoryName(typeof(UpdaterCoreTests).Assembly.Location), exe), Path.Combine(folder, exe));
             }
             prepare(folder);
             var psi = new ProcessStartInfo("mono", "UpdaterCore.exe " + arguments) { WorkingDirectory = folder, UseShellExecute = false };
