@@ -36,15 +36,15 @@ namespace Updater
                 {
                     General api = new General();
                     var udpateslist = await api.GetUpdate();
-                    var lastOne = udpateslist.OrderByDescending(u => u.id).FirstOrDefault();
+                    var lastOne = udpateslist?.OrderByDescending(u => u.id).FirstOrDefault();
 
-                    txtNews.Text = lastOne.note;
+                    txtNews.Text = lastOne?.note;
 
                     FileVersionInfo myFileVersionInfo = FileVersionInfo.GetVersionInfo(LocManagerEXEpath);
 
                     string version = $"{myFileVersionInfo.FileMajorPart}.{myFileVersionInfo.FileMinorPart}.{myFileVersionInfo.FileBuildPart}.{myFileVersionInfo.FilePrivatePart}";
 
-                    if (version != lastOne.version)
+                    if (lastOne != null && version != lastOne.version)
                     {
                         fileName = $"update_{lastOne.version}.zip";
                         await DownloadFileAsync(StringHelperClass.API_DOWN + $"/updates/{fileName}", fileName);
