@@ -12,8 +12,8 @@ namespace HTMLConverter
 
       public CWebView()
       {
-         var ff = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
-         this.appfolder = Path.Combine(ff, "HtmlToXamlConverter");
+         var localAppData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
+         this.appfolder = Path.Combine(localAppData, "HtmlToXamlConverter");
          Setup();
       }
 

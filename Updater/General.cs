@@ -25,14 +25,14 @@ namespace Updater
             }
         }
 
-        public async Task<string> GetAPIContentAsync(string uri_enpoint)
+        public async Task<string> GetAPIContentAsync(string uri_endpoint)
         {
             try
             {
                 HttpClient client = new HttpClient();
 
                 string responseString = "";
-                responseString = await client.GetStringAsync(API_V1 + uri_enpoint);
+                responseString = await client.GetStringAsync(API_V1 + uri_endpoint);
 
                 return responseString;
             }

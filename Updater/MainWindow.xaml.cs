@@ -35,8 +35,8 @@ namespace Updater
                 if (File.Exists(LocManagerEXEpath))
                 {
                     General api = new General();
-                    var udpateslist = await api.GetUpdate();
-                    var lastOne = udpateslist?.OrderByDescending(u => u.id).FirstOrDefault();
+                    var updatesList = await api.GetUpdate();
+                    var lastOne = updatesList?.OrderByDescending(u => u.id).FirstOrDefault();
 
                     txtNews.Text = lastOne?.note;
 
