@@ -16,8 +16,7 @@ namespace Updater
             {
                 String jsonret = await GetAPIContentAsync("get-updates");
 
-                List<UpdateModel> ret = await Task.Run(() => JsonConvert.DeserializeObject<List<UpdateModel>>(jsonret));
-                return ret;
+                return await Task.Run(() => JsonConvert.DeserializeObject<List<UpdateModel>>(jsonret));
             }
             catch (Exception)
             {
@@ -31,10 +30,7 @@ namespace Updater
             {
                 HttpClient client = new HttpClient();
 
-                string responseString = "";
-                responseString = await client.GetStringAsync(API_V1 + uri_endpoint);
-
-                return responseString;
+                return await client.GetStringAsync(API_V1 + uri_endpoint);
             }
             catch (Exception)
             {

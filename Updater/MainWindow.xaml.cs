@@ -157,9 +157,6 @@ namespace Updater
 
         private void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            long incoming = e.BytesReceived;
-            long total = e.TotalBytesToReceive;
-           
             pbProgress.Value = e.ProgressPercentage;
             lblPercentDone.Text = e.ProgressPercentage.ToString() + " %";
         }
